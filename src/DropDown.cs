@@ -1,0 +1,53 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+/// <summary>
+/// The required type is Dropdown, but the code reads TMP_Dropdown.
+/// </summary>
+[RequireComponent(typeof(Dropdown))]
+
+public class DropDown : MonoBehaviour
+{
+    private TMP_Dropdown dropdown;
+    public int defaultValue;
+
+    /// <summary>
+    /// It sets the default before adding the listener, so the first value does not call into
+    /// VaccineParameters.
+    /// </summary>
+    void Awake()
+    {
+        dropdown = GetComponent<TMP_Dropdown>();
+
+        SetDropDownValue(defaultValue);
+
+        ResetParametersButton.OnResetAllParameters += ResetParametersButton_OnResetAllParameters;
+        BaseSettingsPanel.OnBaseParametersSet += BaseSettingsPanel_OnBaseParametersSet;
+
+        dropdown.onValueChanged.AddListener(delegate {
+            DropDownValueChanged();
+        });
+    }
+
+    private void ResetParametersButton_OnResetAllParameters()
+    {
+        SetDropDownValue(defaultValue);
+    }
+
+    private void BaseSettingsPanel_OnBaseParametersSet()
+    {
+        // The dropdown index is passed straight on as the vaccination strategy.
+        Singleton<VaccineParameters>.Instance().SetVaccinationStrategy(dropdown.value);
+    }
+
+    public void SetDropDownValue(int value)
+    {
+        dropdown.value = value;
+    }
+
+    public void DropDownValueChanged()
+    {
+        BaseSettingsPanel_OnBaseParametersSet();
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class House_Restaurant : House_Base
+{
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class House_Supermarket : House_Base
+{
+}
