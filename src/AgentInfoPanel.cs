@@ -72,7 +72,7 @@ public class AgentInfoPanel : MonoBehaviour
         stringBuilder.Append("\n");
 
         //INFECTION LOCATION:
-        if (activeAgent.infection.infectionState == Infection.InfectionState.NotInfected)
+        if (activeAgent.infection.infectionState == Infection.InfectionState.susceptible)
         {
             stringBuilder.Append("-");
         }
@@ -90,7 +90,7 @@ public class AgentInfoPanel : MonoBehaviour
     }
     private string GetAbbreviatedInfLocationString(Agent activeAgent)
     {
-        House infLocation = activeAgent.infection.infectionLocation;
+        House_Base infLocation = activeAgent.infection.infectionLocation;
 
         // A null location means the infection did not happen inside any house, so it shows
         // "Outside".

@@ -320,7 +320,7 @@ public class AgentSpawner : MonoBehaviour
             return true;
         }
 
-        int probability = Singleton<VirusParameters>.Instance().percentageOfInfectedAgentsAtStart;
+        float probability = Singleton<VirusParameters>.Instance().percentageOfInfectedAgentsAtStart;
         int rand = UnityEngine.Random.Range(0, 100);
 
         if (rand < probability)

@@ -70,6 +70,7 @@ public class DataMonitoring : MonoBehaviour
         SimulationUpdateLoop.SimulationUpdateCalled += SimulationUpdateLoop_SimulationUpdateCalled;
         AgentSpawner.OnAgentSpawned += UpdateTotalNrOfAgents;
         AgentSpawner.OnAgentDestroyed += UpdateTotalNrOfAgents;
+        IngameCalendar.OnOneHourPassed += IngameCalendar_OnOneHourPassed;
         Infection.OnNewInfection += Infection_OnNewInfection1;
         // Two handlers on the same event: one counts total infections, the other counts by
         // location.

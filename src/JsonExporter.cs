@@ -64,7 +64,7 @@ public class JsonExporter : MonoBehaviour
         }
 
         // Opens the folder in the system's file browser.
-        Process.Start(fullDirectoryPath);
+        Process.Start(new ProcessStartInfo(fullDirectoryPath) { UseShellExecute = true });
 
         return fullDirectoryPath;
     }
@@ -113,7 +113,7 @@ public class JsonExporter : MonoBehaviour
             SerializeSynthesizedData<List<DataPoint>>(se.name, DataPoints, fullDirectoryPath + "/" + fileName2);
         }
 
-        Process.Start(fullDirectoryPath);
+        Process.Start(new ProcessStartInfo(fullDirectoryPath) { UseShellExecute = true });
     }
 
     /// <summary>

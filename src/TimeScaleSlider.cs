@@ -40,7 +40,7 @@ public class TimeScaleSlider : MonoBehaviour
         // The value is stored as a base setting even while paused or not started. It is applied to
         // the simulation only while it runs.
         timeScaleSliderBaseSettings.SetBaseSettingsTimeScaleSlider(slider.value);
-        if (Singleton<SimulationController>.Instance().simulationState == SimulationController.SimulationState.paused || Singleton<SimulationController>.Instance().simulationState == SimulationController.SimulationState.notStarted) { return; }
+        if (Singleton<SimulationController>.Instance().simulationState == SimulationController.SimulationState.paused || Singleton<SimulationController>.Instance().simulationState == SimulationController.SimulationState.none) { return; }
 
         // Both the hour duration and timeScale take the same slider value, for example 4 for each.
         IngameCalendar.durationOfOneIngameHour = slider.value;

@@ -167,7 +167,7 @@ public class VaccineParameters : Singleton<VaccineParameters>
                 {
                     foreach (var agent in ageGroupList)
                     {
-                        if (agent.infection.isVaccinated == false && agent.infection.infectionState == Infection.InfectionState.Susceptible && agent.isAntiVaxxer == false)
+                        if (agent.infection.isVaccinated == false && agent.infection.infectionState == Infection.InfectionState.susceptible && agent.isAntiVaxxer == false)
                         {
                             if (dosesAreLimited)
                             {
@@ -206,7 +206,7 @@ public class VaccineParameters : Singleton<VaccineParameters>
                 {
                     foreach (var agent in ageGroupList)
                     {
-                        if (agent.infection.isVaccinated == false && agent.infection.infectionState == Infection.InfectionState.Susceptible && agent.isAntiVaxxer == false)
+                        if (agent.infection.isVaccinated == false && agent.infection.infectionState == Infection.InfectionState.susceptible && agent.isAntiVaxxer == false)
                         {
                             if (dosesAreLimited)
                             {
@@ -236,7 +236,7 @@ public class VaccineParameters : Singleton<VaccineParameters>
     {
         foreach (var agent in AgentSpawner.spawnedAgents)
         {
-            if (agent.infection.infectionState == Infection.InfectionState.Susceptible && agent.infection.isVaccinated == false && agent.isAntiVaxxer == false && agent.onTheWayToVaccination == false)
+            if (agent.infection.infectionState == Infection.InfectionState.susceptible && agent.infection.isVaccinated == false && agent.isAntiVaxxer == false && agent.onTheWayToVaccination == false)
             {
                 if (agent.profession != Professions.Profession.None)
                 {
@@ -264,7 +264,7 @@ public class VaccineParameters : Singleton<VaccineParameters>
         do
         {
             var agent = AgentSpawner.spawnedAgents[indexChecked];
-            if (agent.infection.isVaccinated == false && agent.infection.infectionState == Infection.InfectionState.Susceptible && agent.isAntiVaxxer == false && agent.onTheWayToVaccination == false)
+            if (agent.infection.isVaccinated == false && agent.infection.infectionState == Infection.InfectionState.susceptible && agent.isAntiVaxxer == false && agent.onTheWayToVaccination == false)
             {
                 return agent;
             }

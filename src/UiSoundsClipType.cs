@@ -1,0 +1,7 @@
+/// <summary>
+/// The kinds of sound the UI plays; each is paired with its clip in UiSoundsAudioManager.
+/// </summary>
+public enum UiSoundsClipType
+{
+    Click
+}
