@@ -1,0 +1,47 @@
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class RunTests
+{
+    [Fact]
+    public void ShortEpidemicRunsFromStartToTheEndWindow()
+    {
+        Sim.Load();
+        Sim.Start("populationSize=30", "timeScale=3", "infProbability=100", "useQuarantine=false", "infDuration=2/0", "minInfected=5");
+        Light sun = Sim.Find<Light>("Sun");
+        HashSet<House_Base> visited = new HashSet<House_Base>();
+        float darkest = 1f;
+        string firstDate = null;
+        bool ended = Sim.Until(() =>
+        {
+            firstDate ??= Sim.Find<TextMeshProUGUI>("DateTime").text;
+            darkest = Mathf.Min(darkest, sun.intensity);
+            foreach (Agent agent in AgentSpawner.spawnedAgents)
+            {
+                if (agent.isInsideHouse)
+                {
+                    visited.Add(agent.active_HouseInside);
+                }
+            }
+            return Sim.EndWindowOpen;
+        });
+
+        Assert.True(ended);
+        Assert.Equal(30, AgentSpawner.spawnedAgents.Count);
+        Assert.Contains(visited, house => house is not House_Home);
+        Assert.True(visited.Count(house => house is House_Home) > 1);
+        Assert.True(DataMonitoring.end_TotalNrOfInfections > 6, "some agents got infected");
+        Assert.All(AgentSpawner.spawnedAgents, agent => Assert.NotEqual(Infection.InfectionState.infected, agent.infection.infectionState));
+        Assert.Equal(30 - DataMonitoring.totalNrOfSusceptible, DataMonitoring.totalNrOfImmune);
+        Assert.Equal(0f, darkest);
+        Assert.NotEqual(firstDate, Sim.Find<TextMeshProUGUI>("DateTime").text);
+        Assert.Equal(SimulationController.SimulationState.paused, Singleton<SimulationController>.Instance().simulationState);
+        string[] summary = Sim.Find<TextMeshProUGUI>("EndWindowText").text.Split('\n');
+        Assert.Equal(DataMonitoring.end_TotalDurationOfPandemicString, summary[0]);
+        Assert.Matches(@"^\d+ days \d+ hours$", summary[0]);
+        Assert.Equal(DataMonitoring.end_TotalNrOfInfections.ToString(), summary[1]);
+        Assert.Equal(DataMonitoring.end_MaxNrOfSimultaneoslyInfected.ToString(), summary[3]);
+        Sim.NoErrors();
+    }
+}
