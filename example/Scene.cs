@@ -93,15 +93,15 @@ public static class Scene
         HouseTypeScriptableObject home = HouseType("Home", 0, 24, everyDay, new Lockdowns.LockdownType[0], 10f);
         for (int i = 0; i < 6; i++)
         {
-            House<House_Home>(city, "House_Home" + i, new Vector3(-17.5f + 7 * i, 1, 6), home);
+            House<House_Home>(city, "House_Home" + i, new Vector3(-12.5f + 5 * i, 1, 4), home);
         }
-        House<House_Hospital>(city, "House_Hospital", new Vector3(-21, 1, -6), HouseType("Hospital", 0, 24, everyDay, new Lockdowns.LockdownType[0], 0f));
-        House<House_Supermarket>(city, "House_Supermarket", new Vector3(-14, 1, -6), HouseType("Supermarket", 7, 21, shopDays, new Lockdowns.LockdownType[0], 15f));
-        House<House_School>(city, "House_School", new Vector3(-7, 1, -6), HouseType("School", 8, 16, workDays, stage1.Skip(2).ToArray(), 20f));
-        House<House_Store>(city, "House_Store", new Vector3(0, 1, -6), HouseType("Store", 9, 20, shopDays, stage1.Skip(1).ToArray(), 15f));
-        House<House_Restaurant>(city, "House_Restaurant", new Vector3(7, 1, -6), HouseType("Restaurant", 11, 23, everyDay, stage1, 25f));
-        House<House_Club>(city, "House_Club", new Vector3(14, 1, -6), HouseType("Club", 20, 4, new[] { DayOfWeek.Thursday, DayOfWeek.Friday, DayOfWeek.Saturday }, stage1, 40f));
-        House<House_Factory>(city, "House_Factory", new Vector3(21, 1, -6), HouseType("Factory", 6, 22, workDays, new Lockdowns.LockdownType[0], 20f));
+        House<House_Hospital>(city, "House_Hospital", new Vector3(-15, 1, -4), HouseType("Hospital", 0, 24, everyDay, new Lockdowns.LockdownType[0], 0f));
+        House<House_Supermarket>(city, "House_Supermarket", new Vector3(-10, 1, -4), HouseType("Supermarket", 7, 21, shopDays, new Lockdowns.LockdownType[0], 15f));
+        House<House_School>(city, "House_School", new Vector3(-5, 1, -4), HouseType("School", 8, 16, workDays, stage1.Skip(2).ToArray(), 20f));
+        House<House_Store>(city, "House_Store", new Vector3(0, 1, -4), HouseType("Store", 9, 20, shopDays, stage1.Skip(1).ToArray(), 15f));
+        House<House_Restaurant>(city, "House_Restaurant", new Vector3(5, 1, -4), HouseType("Restaurant", 11, 23, everyDay, stage1, 25f));
+        House<House_Club>(city, "House_Club", new Vector3(10, 1, -4), HouseType("Club", 20, 4, new[] { DayOfWeek.Thursday, DayOfWeek.Friday, DayOfWeek.Saturday }, stage1, 40f));
+        House<House_Factory>(city, "House_Factory", new Vector3(15, 1, -4), HouseType("Factory", 6, 22, workDays, new Lockdowns.LockdownType[0], 20f));
         return city;
     }
 
@@ -109,12 +109,12 @@ public static class Scene
     {
         GameObject go = Object(name, city.gameObject);
         go.transform.position = position;
-        go.transform.localScale = new Vector3(6, 2, 6);
+        go.transform.localScale = new Vector3(4, 2, 4);
         go.AddComponent<MeshRenderer>().sharedMaterial = Material(name);
         T house = go.AddComponent<T>();
         house.houseType = type;
         house.waypoint_Entrance = Object("waypoint_Entrance", go).transform;
-        house.waypoint_Entrance.position = new Vector3(position.x, 0, position.z - 3.5f * Math.Sign(position.z));
+        house.waypoint_Entrance.position = new Vector3(position.x, 0, position.z - 2.5f * Math.Sign(position.z));
         house.waypoint_Center = Object("waypoint_Center", go).transform;
         house.waypoint_Center.position = new Vector3(position.x, 0, position.z);
         OpenIndicator indicator = Add<OpenIndicator>("OpenIndicator", go);
