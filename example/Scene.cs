@@ -77,8 +77,8 @@ public static class Scene
         speed.onValueChanged.AddListener(value => timeScaleSlider.UpdateTimeScale());
 
         SimulationLineChart lineChart = BuildCharts(monitoring, calendar);
-        EndWindow endWindow = BuildControls(controller, city, lineChart, cameraCity, cameraStatistics);
-        BuildSettings(timeScaleSlider, calendar);
+        GameObject preSettings = BuildSettings(timeScaleSlider, calendar);
+        EndWindow endWindow = BuildControls(preSettings, city, lineChart, cameraCity, cameraStatistics);
         AutomatedSimulations automation = Add<AutomatedSimulations>("AutomatedSimulations");
         automation.gameObject.AddComponent<AudioSource>();
         automation.endWindow = endWindow;
@@ -221,7 +221,7 @@ public static class Scene
         return lineChart;
     }
 
-    private static EndWindow BuildControls(SimulationController controller, CityAdministration city, SimulationLineChart lineChart, Camera cameraCity, Camera cameraStatistics)
+    private static EndWindow BuildControls(GameObject preSettings, CityAdministration city, SimulationLineChart lineChart, Camera cameraCity, Camera cameraStatistics)
     {
         ToggleButton playPause = ToggleButton("PlayPause", null);
         playPause.gameObject.AddComponent<PlayPauseToggleController>();
@@ -232,6 +232,7 @@ public static class Scene
 
         SettingsMenu menu = Add<SettingsMenu>("SettingsMenu");
         menu.menuGO = Object("MenuPanel", menu.gameObject, false);
+        menu.parameterSettingsGO = preSettings;
         Button("Menu", menu.gameObject).onClick.AddListener(menu.OpenSettingsMenu);
         Button("MenuClose", menu.menuGO).onClick.AddListener(menu.ResumeToSimulation);
         Button newSimulation = Button("NewSimulation", menu.menuGO);
@@ -295,7 +296,7 @@ public static class Scene
         return endWindow;
     }
 
-    private static void BuildSettings(TimeScaleSlider timeScaleSlider, IngameCalendar calendar)
+    private static GameObject BuildSettings(TimeScaleSlider timeScaleSlider, IngameCalendar calendar)
     {
         GameObject preSettings = Object("PreSettings");
         List<BaseSettingsPanel.PanelToggle> tabs = new List<BaseSettingsPanel.PanelToggle>();
@@ -380,6 +381,7 @@ public static class Scene
             tab.toggle.onPressedInToggledState.AddListener(() => panel.DisableAllTogglesExceptGiven(tab.toggle));
         }
         Button("Start", preSettings).onClick.AddListener(panel.StartSimulation);
+        return preSettings;
     }
 
     private static SettingsSlider NewSettingsSlider(SettingsSlider.Parameter parameter, GameObject parent, float defaultValue, float min, float max, IngameCalendar calendar)

@@ -11,6 +11,8 @@ public class RunTests
         Sim.Start("populationSize=30", "timeScale=3", "infProbability=100", "useQuarantine=false", "infDuration=2/0", "minInfected=5");
         Light sun = Sim.Find<Light>("Sun");
         HashSet<House_Base> visited = new HashSet<House_Base>();
+        Dictionary<Agent, Vector3> insideAt = new Dictionary<Agent, Vector3>();
+        bool wandered = false;
         float darkest = 1f;
         string firstDate = null;
         bool ended = Sim.Until(() =>
@@ -22,6 +24,12 @@ public class RunTests
                 if (agent.isInsideHouse)
                 {
                     visited.Add(agent.active_HouseInside);
+                    wandered |= insideAt.TryGetValue(agent, out Vector3 before) && before != agent.transform.position && agent.active_HouseInside.meshRenderer.bounds.Contains(agent.transform.position);
+                    insideAt[agent] = agent.transform.position;
+                }
+                else
+                {
+                    insideAt.Remove(agent);
                 }
             }
             return Sim.EndWindowOpen;
@@ -31,6 +39,7 @@ public class RunTests
         Assert.Equal(30, AgentSpawner.spawnedAgents.Count);
         Assert.Contains(visited, house => house is not House_Home);
         Assert.True(visited.Count(house => house is House_Home) > 1);
+        Assert.True(wandered, "agents wander inside houses");
         Assert.True(DataMonitoring.end_TotalNrOfInfections > 6, "some agents got infected");
         Assert.All(AgentSpawner.spawnedAgents, agent => Assert.NotEqual(Infection.InfectionState.infected, agent.infection.infectionState));
         Assert.Equal(30 - DataMonitoring.totalNrOfSusceptible, DataMonitoring.totalNrOfImmune);
