@@ -1,6 +1,7 @@
 // Stand-in for the engine's Instantiate: clones a game object hierarchy, copying each component's
-// public and [SerializeField] fields (the engine's own components copy all their state) and
-// pointing references inside the original at their counterparts in the clone.
+// public and [SerializeField] fields (the engine's own components copy all their state but their
+// [NonSerialized] bookkeeping) and pointing references inside the original at their counterparts
+// in the clone.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -76,7 +77,7 @@ namespace UnityEngine
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
-                    if (field.IsInitOnly || !(engineType || serialized) || typeof(IEnumerator).IsAssignableFrom(field.FieldType) || typeof(Delegate).IsAssignableFrom(field.FieldType))
+                    if (field.IsInitOnly || field.IsNotSerialized || !(engineType || serialized) || typeof(IEnumerator).IsAssignableFrom(field.FieldType) || typeof(Delegate).IsAssignableFrom(field.FieldType))
                     {
                         continue;
                     }

@@ -16,9 +16,9 @@ namespace UnityEngine
         /// <summary>The topmost object with a collider above this one, found once: colliders of one body never touch.</summary>
         internal GameObject Body => body ??= FindBody();
 
-        private GameObject body;
-        internal int id;
-        internal int slot;
+        [System.NonSerialized] private GameObject body;
+        [System.NonSerialized] internal int id;
+        [System.NonSerialized] internal int slot;
 
         private GameObject FindBody()
         {

@@ -43,7 +43,7 @@ namespace UnityEngine
             Time.Advance();
             foreach (Behaviour behaviour in Runtime.behaviours.ToArray())
             {
-                if (Runtime.Live(behaviour) && !behaviour.started)
+                if (Runtime.Live(behaviour) && !behaviour.started && !behaviour.gameObject.pendingDestroy)
                 {
                     behaviour.started = true;
                     Runtime.Send(behaviour, behaviour.messages.Start);
