@@ -22,17 +22,15 @@ namespace UnityEngine
 
         private GameObject FindBody()
         {
+            GameObject top = gameObject;
+            for (Transform t = transform.parent; t is not null; t = t.parent)
             {
-                GameObject body = gameObject;
-                for (Transform t = transform.parent; t is not null; t = t.parent)
+                if (t.gameObject.GetComponent<Collider>() is not null)
                 {
-                    if (t.gameObject.GetComponent<Collider>() is not null)
-                    {
-                        body = t.gameObject;
-                    }
+                    top = t.gameObject;
                 }
-                return body;
             }
+            return top;
         }
 
         internal bool Active => !destroyed && enabled && gameObject.activeInHierarchy && gameObject.InScene;
