@@ -14,7 +14,7 @@ public static class Sim
 
     /// <summary>Every static field of the scripts with the value its initializer gave, taken before the first run.</summary>
     private static readonly List<(FieldInfo, object)> Statics = typeof(Agent).Assembly.GetTypes()
-        .Select(t => t.IsGenericTypeDefinition ? null : t).Where(t => t is not null)
+        .Where(t => !t.IsGenericTypeDefinition)
         .Concat(typeof(Agent).Assembly.GetTypes().Where(t => t.BaseType is { IsGenericType: true } b && b.GetGenericTypeDefinition() == typeof(Singleton<>)).Select(t => t.BaseType))
         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
         .Where(f => !f.IsLiteral && !f.IsInitOnly)
@@ -28,16 +28,16 @@ public static class Sim
     }
 
     /// <summary>A fresh start: every object and every static of the scripts is gone, as after a restart of the program.</summary>
-    public static void Load(int seed = 1)
+    public static void Load()
     {
         Player.Shutdown();
         foreach ((FieldInfo field, object initial) in Statics)
         {
-            bool fresh = initial is not null && !(initial is string) && !field.FieldType.IsValueType && !(initial is Delegate);
-            field.SetValue(null, fresh ? Activator.CreateInstance(initial.GetType()) : initial is Delegate ? null : initial);
+            bool mutable = initial is not null && initial is not string && !field.FieldType.IsValueType;
+            field.SetValue(null, mutable ? Activator.CreateInstance(initial.GetType()) : initial);
         }
         Log.GetStringBuilder().Clear();
-        UnityEngine.Random.InitState(seed);
+        UnityEngine.Random.InitState(1);
         SceneManager.LoadScene(0);
         Player.RunFrame();
     }
