@@ -25,7 +25,6 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        public int fullPathHash;
     }
 
     public enum AnimatorControllerParameterType

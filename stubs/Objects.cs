@@ -283,8 +283,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled => isEnabled && gameObject is not null && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -374,8 +372,6 @@ namespace UnityEngine
         }
 
         public Transform root => parentTransform is null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public Vector3 position
         {
