@@ -53,7 +53,7 @@ public class AgentBaseState : StateMachineBehaviour
         {
             // Warp places the agent back on the NavMesh at the entrance of the house it was
             // inside.
-            agent.navMeshAgent.Warp(agent.active_HouseState.waypoint_Entrance.position);
+            agent.navMeshAgent.Warp(agent.active_HouseInside.waypoint_Entrance.position);
             agent.isInsideHouse = false;
             agent.active_HouseInside = null;
         }

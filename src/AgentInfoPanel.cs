@@ -134,4 +134,9 @@ public class AgentInfoPanel : MonoBehaviour
             return "-";
         }
     }
+
+    private void OnDestroy()
+    {
+        SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
+    }
 }

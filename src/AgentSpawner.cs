@@ -344,4 +344,9 @@ public class AgentSpawner : MonoBehaviour
     {
         SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
     }
+
+    private void OnDestroy()
+    {
+        OnAgentDestroyedSpawnNew -= AgentSpawner_OnAgentDestroyedSpawnNew;
+    }
 }

@@ -202,7 +202,7 @@ public class AgentStateController : MonoBehaviour
                 // vaccination outside hospital, or a pending work shift.
                 if(!agent.active_HouseState.CheckIfOpen()
                     || CheckIfSpentMaxTimeAtActivity(activeActivity)
-                    || agent.active_HouseState != agent.house_Home && agent.infection.isInQuarantine
+                    || agent.active_HouseState != agent.house_Home && agent.infection.isInQuarantine && !agent.infection.occupiesIntensiveCareUnit
                     || agent.active_HouseState != agent.house_Hospital && agent.infection.occupiesIntensiveCareUnit
                     || (agent.active_HouseState != agent.house_Hospital && agent.onTheWayToVaccination)
                     || (!CheckIfIsAtWork() && CheckIfAgentHasToGoToWork()))

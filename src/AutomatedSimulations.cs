@@ -91,9 +91,15 @@ public class AutomatedSimulations : MonoBehaviour
 
         lineChart.AddCurentChartToDataSet();
 
-        // The restart comes before the count goes up, so the new run's label still shows the old
-        // number.
-        endWindow.RestartEndWindowButton();
+        // The count goes up before the restart, so the new run's label shows its own number.
         currentNumberOfTestRun++;
+        endWindow.RestartEndWindowButton();
+    }
+
+    private void OnDestroy()
+    {
+        SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
+        DataMonitoring.OnPandemicEnded -= DataMonitoring_OnPandemicEnded;
+        BaseSettingsPanel.OnBaseParametersSet -= BaseSettingsPanel_OnBaseParametersSet;
     }
 }

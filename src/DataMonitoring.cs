@@ -395,4 +395,12 @@ public class DataMonitoring : MonoBehaviour
         AgentSpawner.OnAgentSpawned -= UpdateTotalNrOfAgents;
         AgentSpawner.OnAgentDestroyed -= UpdateTotalNrOfAgents;
     }
+
+    private void OnDestroy()
+    {
+        SimulationUpdateLoop.SimulationUpdateCalled -= SimulationUpdateLoop_SimulationUpdateCalled;
+        IngameCalendar.OnOneHourPassed -= IngameCalendar_OnOneHourPassed;
+        Infection.OnNewInfection -= Infection_OnNewInfection1;
+        Infection.OnNewInfection -= Infection_OnNewInfection;
+    }
 }

@@ -113,8 +113,8 @@ public class House_Base : MonoBehaviour
 
     public bool CheckIfClosedInXHours(int hoursUntilClosed)
     {
-        //if in 1 hour it will be closed and is currently open
-        if(houseType.houseType.openUntilHour - ingameCalendar.currentHour <= 1 && CheckIfOpen())
+        //if in hoursUntilClosed hours it will be closed and is currently open
+        if(houseType.houseType.openUntilHour - ingameCalendar.currentHour <= hoursUntilClosed && CheckIfOpen())
         {
             return true;
         }
@@ -124,4 +124,9 @@ public class House_Base : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
+        SimulationUpdateLoop.SimulationUpdateCalled -= SimulationUpdateLoop_SimulationUpdateCalled;
+    }
 }

@@ -74,8 +74,9 @@ public class House_Hospital : House_Base
             // Requests are made only while unrequested doses remain.
             if(Singleton<VaccineParameters>.Instance().vaccineDosesAvailable - currentlyRequestedAgents > 0 && nursesAvailable > 0)
             {
-                // Each free nurse may take one agent per half-second tick.
-                for(int i = 0; i < nursesAvailable; i++)
+                // Each free nurse may take one agent per half-second tick while unrequested doses
+                // remain.
+                for(int i = 0; i < nursesAvailable && Singleton<VaccineParameters>.Instance().vaccineDosesAvailable - currentlyRequestedAgents > 0; i++)
                 {
                     Agent agentToVaccinate = RequestAgentForVaccination();
                     if(agentToVaccinate)
@@ -104,8 +105,9 @@ public class House_Hospital : House_Base
             yield return null;
         }
 
-        // A destroyed agent frees its nurse and its reserved dose without using a dose.
-        if(!agentToVaccinate)
+        // A destroyed agent or a cancelled trip frees its nurse and its reserved dose without using
+        // a dose.
+        if(!agentToVaccinate || !agentToVaccinate.onTheWayToVaccination)
         {
             currentlyRequestedAgents--;
             nursesOccupied--;

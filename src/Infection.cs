@@ -58,7 +58,9 @@ public class Infection : MonoBehaviour
         reproductionNumber = GetComponent<ReproductionNumber>();
         sphereCollider = GetComponent<SphereCollider>();
         // Applies the inspector-set state in Awake so the material matches it before the
-        // simulation runs.
+        // simulation runs. The enumerators it may start or stop must exist before OnEnable.
+        timerUntilImmuneCoroutine = StartTimerUntilImmune();
+        sendToQuarantineCoroutine = SendToQuarantine();
         SetAgentInfectionState(infectionState);
     }
 
@@ -103,9 +105,11 @@ public class Infection : MonoBehaviour
                 infectionCurrentlyPossible = true;
             }
 
-            // Contact sampling runs while an agent is within the sphere. The exit handler stops
-            // it.
-            StartCoroutine(updateContactsCoroutine);
+            // Contact sampling runs while any agent is within the sphere: the first one to enter
+            // starts it, and the exit handler stops it when the last one has left.
+            if (agentsInSphere.Add(otherAgent) && agentsInSphere.Count == 1) {
+                StartCoroutine(updateContactsCoroutine);
+            }
             return;
         }
     }
@@ -143,9 +147,16 @@ public class Infection : MonoBehaviour
     private void OnTriggerExit(Collider other)
     {
         if (other.gameObject.tag == "Agent") {
-            // Any Agent leaving clears the flag, whichever agent set it.
-            infectionCurrentlyPossible = false;
-            StopCoroutine(updateContactsCoroutine);
+            Agent otherAgent = other.GetComponentInParent<Agent>();
+            // Agents deactivated inside the sphere send no exit, so they are dropped here as well.
+            agentsInSphere.RemoveWhere(a => a == otherAgent || !a.gameObject.activeInHierarchy);
+            // The flag is cleared once the agent that set it has left.
+            if (!agentsInSphere.Contains(lastOtherAgent)) {
+                infectionCurrentlyPossible = false;
+            }
+            if (agentsInSphere.Count == 0) {
+                StopCoroutine(updateContactsCoroutine);
+            }
             return;
         }
     }
@@ -304,6 +315,7 @@ public class Infection : MonoBehaviour
     Agent lastOtherAgentAll;
 
     bool infectionCurrentlyPossible;
+    HashSet<Agent> agentsInSphere = new HashSet<Agent>();
 
     /// <summary>
     /// Clears per-run state so that a re-enabled agent starts without old quarantine, care or
@@ -320,6 +332,7 @@ public class Infection : MonoBehaviour
         isVaccinated = false;
         infectionLocation = null;
         infectionCurrentlyPossible = false;
+        agentsInSphere.Clear();
     }
     #endregion
 }

@@ -118,7 +118,7 @@ public class JsonExporter : MonoBehaviour
 
     /// <summary>
     /// Adds data as a one-item array under data[category]. If the category is already in the file,
-    /// Add throws, and the error is only logged.
+    /// data is added to its array.
     /// </summary>
     public static void SerializeSynthesizedData<T>(string category, T data, string filePath)
     {
@@ -143,7 +143,14 @@ public class JsonExporter : MonoBehaviour
                 // Appending reads the whole file and writes it all back, so the cost grows with
                 // the file size.
                 jsonData = JsonConvert.DeserializeObject<JObject>(File.ReadAllText(filePath));
-                ((JObject)jsonData["data"]).Add(new JProperty(category, jsonArr));
+                if (jsonData["data"][category] is JArray categoryArr)
+                {
+                    categoryArr.Add(JToken.FromObject(data));
+                }
+                else
+                {
+                    ((JObject)jsonData["data"]).Add(new JProperty(category, jsonArr));
+                }
             }
 
             File.WriteAllText(filePath, JsonConvert.SerializeObject(jsonData, Newtonsoft.Json.Formatting.Indented));

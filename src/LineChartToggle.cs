@@ -60,4 +60,9 @@ public class LineChartToggle : MonoBehaviour
             lineChart.DisableSeriesByIndex(index);
         }
     }
+
+    private void OnDestroy()
+    {
+        SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
+    }
 }

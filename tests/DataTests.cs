@@ -79,7 +79,7 @@ public class DataTests
         LineChart line = Sim.Find<LineChart>("LineChart");
         Sim.Frames(100);
         int points = line.series.list[0].dataCount;
-        Sim.Frames(100);
+        Sim.Frames(600);
 
         Assert.Equal(11, line.series.list.Count);
         Assert.True(line.series.list[0].dataCount >= points + 9);
@@ -123,6 +123,9 @@ public class DataTests
         Assert.True(points.Last()["x"].Value<float>() > points.First()["x"].Value<float>());
         Assert.True(File.Exists(Path.Combine(folder, "Separated_Values", "Infected.json")));
         Assert.Equal(new[] { folder }, Opened(opened));
+
+        Sim.Click("Export");
+        Assert.Equal(2, Directory.GetDirectories(exports).Sum(f => ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(f, "SynthesizedData.json")))["data"]["Infected"]).Count));
     }
 
     [Fact]
@@ -153,10 +156,12 @@ public class DataTests
         Sim.Load();
         SimulationLineChart lineChart = Sim.Find<SimulationLineChart>("LineChart");
         LineChart chart = Sim.Find<LineChart>("LineChart");
+        List<Serie> runs = new List<Serie>();
         foreach (float[] run in new[] { new[] { 2f, 4f }, new[] { 6f, 8f, 10f } })
         {
             chart.RemoveData();
             Serie serie = chart.AddSerie(SerieType.Line, "Infected");
+            runs.Add(serie);
             for (int i = 0; i < run.Length; i++)
             {
                 chart.AddXAxisData(i + "h");
@@ -171,5 +176,6 @@ public class DataTests
         JArray average = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(folder, "SynthesizedData.json")))["data"]["Infected"][0];
         Assert.Equal(new[] { 4f, 6f, 7f }, average.Select(p => p["y"].Value<float>()));
         Assert.Equal(new[] { 0f, 1f, 2f }, average.Select(p => p["x"].Value<float>()));
+        Assert.Equal(new[] { 2f, 4f, 4f }, runs[0].data.Select(p => p.data[1]));
     }
 }

@@ -53,6 +53,28 @@ public class MeasuresTests
     }
 
     [Fact]
+    public void OneDoseGoesToOneAgentAndACancelledTripUsesNone()
+    {
+        Sim.Load();
+        Sim.Start("populationSize=20", "timeScale=1", "useVaccination=true", "dosesAreLimited=true", "nrOfNurses=6", "dosesAtStart=1", "startDelayVaxxDoses=0/5", "vaxxDosesIncreasePerHour=0", "dosesIncreaseTimeHours=10/0", "useQuarantine=false");
+        VaccineParameters vaccine = Singleton<VaccineParameters>.Instance();
+        House_Hospital hospital = (House_Hospital)AgentSpawner.spawnedAgents[0].house_Hospital;
+        Assert.True(Sim.Until(() => AgentSpawner.spawnedAgents.Any(a => a.onTheWayToVaccination), 1000));
+        Assert.True(hospital.NursesAvailable() >= 1);
+
+        Agent cancelled = Assert.Single(AgentSpawner.spawnedAgents, a => a.onTheWayToVaccination);
+        cancelled.onTheWayToVaccination = false;
+        Sim.Frames(2);
+        Assert.False(cancelled.infection.isVaccinated);
+        Assert.Equal(1, vaccine.vaccineDosesAvailable);
+
+        Assert.True(Sim.Until(() => DataMonitoring.totalNrVaccinated == 1, 6000));
+        Sim.Frames(300);
+        Assert.Equal(1, DataMonitoring.totalNrVaccinated);
+        Assert.Equal(0, vaccine.vaccineDosesAvailable);
+    }
+
+    [Fact]
     public void LimitedDosesWaitForFreeNurses()
     {
         Sim.Load();

@@ -53,4 +53,38 @@ public class RunTests
         Assert.Equal(DataMonitoring.end_MaxNrOfSimultaneoslyInfected.ToString(), summary[3]);
         Sim.NoErrors();
     }
+
+    [Fact]
+    public void ContactsAreSampledOnceWhileAnyAgentStaysInTheSphere()
+    {
+        Sim.Load();
+        Sim.Start("populationSize=3", "minInfected=1", "infProbability=0", "useQuarantine=false");
+        Agent[] agents = AgentSpawner.spawnedAgents.ToArray();
+        foreach (Agent agent in agents)
+        {
+            agent.agentStateController.StopAllCoroutines();
+            agent.navMeshAgent.enabled = false;
+            agent.boid.enabled = false;
+        }
+        Sim.Frames(2);
+        House_Base house = agents[0].house_Home;
+        house.houseType.houseType.infProbabilityIncrease = 100f;
+        for (int i = 0; i < agents.Length; i++)
+        {
+            agents[i].isInsideHouse = true;
+            agents[i].active_HouseState = agents[i].active_HouseInside = house;
+            agents[i].transform.position = new Vector3(100f + 10f * i, 0f, 100f);
+        }
+        Sim.Frames(2);
+        ReproductionNumber contacts = agents[0].infection.reproductionNumber;
+        contacts.nrOfContactsInTimeFrameAll = 0;
+
+        agents[1].transform.position = agents[2].transform.position = agents[0].transform.position;
+        Sim.Frames(2);
+        Assert.Equal(1, contacts.nrOfContactsInTimeFrameAll);
+
+        agents[2].transform.position = new Vector3(200f, 0f, 100f);
+        Sim.Frames(62);
+        Assert.Equal(3, contacts.nrOfContactsInTimeFrameAll);
+    }
 }

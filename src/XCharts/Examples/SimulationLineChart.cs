@@ -79,10 +79,12 @@ namespace XCharts.Examples
 
         void UpdateLineChart()
         {
-            // When the pandemic has ended and time is paused, a point is added and the chart
-            // redrawn on every call, skipping the frame throttle.
+            // When the pandemic has ended and time is paused, the end point is added once and the
+            // chart redrawn, skipping the frame throttle.
             if(dataMonitoring.pandemicHasEnded && drawnChartEntries > 1 && Time.timeScale == 0)
             {
+                if (endChartDataSet) return;
+                endChartDataSet = true;
                 UpdateLineChartEntries();
                 chart.RefreshChart();
                 return;
@@ -385,8 +387,8 @@ namespace XCharts.Examples
 
         /// <summary>
         /// Averages x and y index by index across all runs. All runs must already have equal
-        /// lengths, so this is called after padding. The result reuses the first run's Serie
-        /// objects, so their values are overwritten.
+        /// lengths, so this is called after padding. The result is built on copies of the first
+        /// run's lines, so that run keeps its own values.
         /// </summary>
         Series CreateAverageSeriesFromDataSet(List<Series> seriesDataSet)
         {
@@ -396,7 +398,11 @@ namespace XCharts.Examples
             averageChart.series.list.RemoveAt(0);
             foreach (var serie in seriesDataSet[0].list)
             {
-                averageChart.series.list.Add(serie);
+                Serie averageSerie = averageChart.AddSerie(SerieType.Line, serie.name);
+                foreach (var point in serie.data)
+                {
+                    averageSerie.AddXYData(point.data[0], point.data[1]);
+                }
             }
 
 
@@ -426,5 +432,12 @@ namespace XCharts.Examples
             return averageChart.series;
         }
         #endregion
+
+        private void OnDestroy()
+        {
+            SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
+            SimulationUpdateLoop.SimulationUpdateCalled -= SimulationUpdate_SimulationUpdateCalled;
+            DataMonitoring.OnPandemicEnded -= DataMonitoring_OnPandemicEnded;
+        }
     }
 }

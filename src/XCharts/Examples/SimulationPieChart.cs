@@ -85,5 +85,10 @@ namespace XCharts.Examples
             chart.AddData(0, 0, "Outside");
         }
 
+        private void OnDestroy()
+        {
+            SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
+            DataMonitoring.OnNewInfectionLocation -= DataMonitoring_OnNewInfectionLocation;
+        }
     }
 }
