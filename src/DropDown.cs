@@ -2,10 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-/// <summary>
-/// The required type is Dropdown, but the code reads TMP_Dropdown.
-/// </summary>
-[RequireComponent(typeof(Dropdown))]
+[RequireComponent(typeof(TMP_Dropdown))]
 
 public class DropDown : MonoBehaviour
 {
@@ -49,5 +46,11 @@ public class DropDown : MonoBehaviour
     public void DropDownValueChanged()
     {
         BaseSettingsPanel_OnBaseParametersSet();
+    }
+
+    private void OnDestroy()
+    {
+        ResetParametersButton.OnResetAllParameters -= ResetParametersButton_OnResetAllParameters;
+        BaseSettingsPanel.OnBaseParametersSet -= BaseSettingsPanel_OnBaseParametersSet;
     }
 }

@@ -61,4 +61,9 @@ public class EndWindow : MonoBehaviour
         DisableEndWindow();
         playPauseToggleButton.PressButton();
     }
+
+    private void OnDestroy()
+    {
+        DataMonitoring.OnPandemicEnded -= DataMonitoring_OnPandemicEnded;
+    }
 }

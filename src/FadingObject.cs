@@ -78,7 +78,7 @@ public class FadingObject: MonoBehaviour
 
     public void FadeColor(Color targetColor, float time = .5f, UnityEngine.Events.UnityAction call = null)
     {
-        CancelFading();
+        CancelColorFading();
         if (IsEmpty())
         {
             return;
@@ -126,8 +126,7 @@ public class FadingObject: MonoBehaviour
         }
         else
         {
-            // On an inactive object this jumps to 1, not to maxAlpha.
-            SetObjectAlpha(1);
+            SetObjectAlpha(maxAlpha);
             if (call != null) 
             { 
                 call(); 
@@ -138,10 +137,14 @@ public class FadingObject: MonoBehaviour
     public void FadeOut(UnityEngine.Events.UnityAction call = null, float time = 1,  float from = 1, float to = 0)
     {
         CancelFading();
-        // When already transparent this returns early without calling the callback, so Hide would
-        // leave the object active.
+        // When already transparent there is nothing to fade, and the callback runs at once, so Hide
+        // still deactivates the object.
         if (IsEmpty() || GetFirstFoundObjectAlpha() == 0)
         {
+            if (call != null)
+            {
+                call();
+            }
             return;
         }
         if (gameObject.activeInHierarchy)
@@ -156,8 +159,7 @@ public class FadingObject: MonoBehaviour
         }
         else
         {
-            // On an inactive object this jumps to 0 regardless of the to argument.
-            SetObjectAlpha(0);
+            SetObjectAlpha(to);
             if (call != null)
             {
                 call();
@@ -317,7 +319,7 @@ public class FadingObject: MonoBehaviour
         for (int i = 0; i < renderers.Count; i++)
         {
             renderers[i].GetPropertyBlock(materialPropertyBlock);
-            materialPropertyBlock.SetColor(shaderColorProperty, color);
+            materialPropertyBlock.SetColor(shaderColorProperty, materialPropertyBlock.GetColor(shaderColorProperty).SetColorRGB(color));
             renderers[i].SetPropertyBlock(materialPropertyBlock);
             materialPropertyBlock.Clear();
         }

@@ -123,4 +123,10 @@ public class MonitoringUIController : MonoBehaviour
         averageContactsText.text = DataMonitoring.averageNrOfContactsInOneHour.ToString("F2");
     }
 
+    private void OnDestroy()
+    {
+        SimulationUpdateLoop.SimulationUpdateCalled -= SimulationUpdateLoop_SimulationUpdateCalled;
+        SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
+        DataMonitoring.OnPandemicEnded -= DataMonitoring_OnPandemicEnded;
+    }
 }

@@ -13,13 +13,12 @@ public static class MyAlphaTween
             float value;
             if (startAlpha < targetAlpha)
             {
-                // Both branches map to the same range, so when startAlpha is above targetAlpha the
-                // value rises from targetAlpha instead of falling from startAlpha.
                 value = MathHelperFunctions.MapRange(i / fadeTime, startAlpha, targetAlpha, 0, 1);
             }
             else
             {
-                value = MathHelperFunctions.MapRange(i / fadeTime, targetAlpha, startAlpha, 0, 1);
+                // The range goes from targetAlpha up to startAlpha, so the time runs backwards.
+                value = MathHelperFunctions.MapRange(1 - i / fadeTime, targetAlpha, startAlpha, 0, 1);
             }
             setAlpha(value);
             yield return null;
@@ -142,9 +141,7 @@ public static class MyAlphaTween
 			mat.SetColor("_Color", fadedColor);
 			yield return null;
 		}
-        // The fade ends at minAlpha, not minAlphaEnd, unlike the setter overload, which ends at
-        // minAlphaEnd.
-        fadedColor.a = minAlpha;
+        fadedColor.a = minAlphaEnd;
         mat.SetColor("_Color", fadedColor);
         if (call != null)
         {

@@ -38,4 +38,11 @@ public class PlayPauseToggleController : MonoBehaviour
     {
         toggle.SetToToggledState();
     }
+
+    private void OnDestroy()
+    {
+        SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
+        SimulationController.OnSimulationResume -= SimulationController_OnSimulationResume;
+        SimulationController.OnSimulationPaused -= SimulationController_OnSimulationPaused;
+    }
 }

@@ -222,4 +222,10 @@ public class SettingsInputFiled : MonoBehaviour
             inputFieldSecond.text = defaultValueSecond.ToString();
         }
     }
+
+    private void OnDestroy()
+    {
+        ResetParametersButton.OnResetAllParameters -= ResetParametersButton_OnResetAllParameters;
+        BaseSettingsPanel.OnBaseParametersSet -= BaseSettingsPanel_OnBaseParametersSet;
+    }
 }

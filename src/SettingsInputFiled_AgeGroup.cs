@@ -131,4 +131,10 @@ public class SettingsInputFiled_AgeGroup : MonoBehaviour
             inputFieldSecond.text = defaultValueSecond.ToString();
         }
     }
+
+    private void OnDestroy()
+    {
+        ResetParametersButton.OnResetAllParameters -= ResetParametersButton_OnResetAllParameters;
+        BaseSettingsPanel.OnBaseParametersSet -= BaseSettingsPanel_OnBaseParametersSet;
+    }
 }

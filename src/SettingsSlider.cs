@@ -109,4 +109,10 @@ public class SettingsSlider : MonoBehaviour
             valueText.text = "1s = " + value.ToString("F1") + " simulated hour(s)";
         }
     }
+
+    private void OnDestroy()
+    {
+        ResetParametersButton.OnResetAllParameters -= ResetParametersButton_OnResetAllParameters;
+        BaseSettingsPanel.OnBaseParametersSet -= BaseSettingsPanel_OnBaseParametersSet;
+    }
 }

@@ -131,4 +131,9 @@ public class SettingsToggle : MonoBehaviour
             value.text = "No";
         }
     }
+
+    private void OnDestroy()
+    {
+        ResetParametersButton.OnResetAllParameters -= ResetParametersButton_OnResetAllParameters;
+    }
 }

@@ -97,4 +97,8 @@ public class Sun : MonoBehaviour
     private void OnDisable() {
         SimulationController.OnSimulationStarted -= SimulationController_OnSimulationStarted;
     }
+
+    private void OnDestroy() {
+        SimulationUpdateLoop.SimulationUpdateCalled -= SimulationUpdateLoop_SimulationUpdateCalled;
+    }
 }

@@ -51,4 +51,10 @@ public class TimeScaleSlider : MonoBehaviour
         slider.value = value;
         text.text = "1s = " + slider.value.ToString("F1") + " simulated hours";
     }
+
+    private void OnDestroy() {
+        SimulationController.OnSimulationResume -= MakeSliderInteractable;
+        SimulationController.OnSimulationStarted -= MakeSliderInteractable;
+        SimulationController.OnSimulationPaused -= MakeSliderNotInteractable;
+    }
 }

@@ -129,8 +129,4 @@ namespace UnityEngine.UI
             }
         }
     }
-
-    public class Dropdown : Selectable
-    {
-    }
 }

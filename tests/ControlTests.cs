@@ -21,6 +21,8 @@ public class ControlTests
         ShortRunToTheEnd();
         Assert.Equal(SimulationController.SimulationState.paused, State);
         Assert.Equal(0f, Time.timeScale);
+        List<string> hours = Sim.Find<XCharts.LineChart>("LineChart").xAxis0.data;
+        Assert.NotEqual(hours[^2], hours[^1]);
 
         Sim.Click("EndContinue");
         Assert.False(Sim.EndWindowOpen);
@@ -237,6 +239,8 @@ public class ControlTests
     {
         Sim.Load();
         Sim.Start("populationSize=7");
+        Sim.Frames(2);
+        Dictionary<string, int> handlers = Handlers();
         VirusParameters virus = Singleton<VirusParameters>.Instance();
         GameObject oldStart = Sim.Find("Start");
 
@@ -250,7 +254,17 @@ public class ControlTests
         Assert.False(oldStart);
         Assert.True(Sim.Find("PreSettings").activeSelf);
         Assert.NotSame(oldStart, Sim.Find("Start"));
+
+        Sim.Start("populationSize=7");
+        Sim.Frames(2);
+        Assert.Equal(handlers, Handlers());
     }
+
+    /// <summary>How many handlers each static event of the scripts holds.</summary>
+    private static Dictionary<string, int> Handlers() => typeof(Agent).Assembly.GetTypes()
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))
+        .ToDictionary(f => f.DeclaringType.Name + "." + f.Name, f => ((Delegate)f.GetValue(null))?.GetInvocationList().Length ?? 0);
 
     [Fact]
     public void TestingObjectsSwitchThemselvesOffAtLoad()

@@ -26,6 +26,7 @@ public class SettingsTests
         Assert.Equal(8f, Time.timeScale);
         Assert.Equal(30, AgentSpawner.spawnedAgents.Count);
         Assert.False(Sim.Find("PreSettings").activeSelf);
+        Assert.NotNull(new GameObject("strategy").AddComponent<DropDown>().GetComponent<TMP_Dropdown>());
         Sim.NoErrors();
     }
 
