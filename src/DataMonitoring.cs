@@ -71,13 +71,13 @@ public class DataMonitoring : MonoBehaviour
         AgentSpawner.OnAgentSpawned += UpdateTotalNrOfAgents;
         AgentSpawner.OnAgentDestroyed += UpdateTotalNrOfAgents;
         IngameCalendar.OnOneHourPassed += IngameCalendar_OnOneHourPassed;
-        Infection.OnNewInfection += Infection_OnNewInfection1;
+        Infection.OnNewInfection += IncreaseTotalNrOfInfections;
         // Two handlers on the same event: one counts total infections, the other counts by
         // location.
         Infection.OnNewInfection += Infection_OnNewInfection;
     }
 
-    private void Infection_OnNewInfection1(House_Base obj)
+    private void IncreaseTotalNrOfInfections(House_Base location)
     {
         end_TotalNrOfInfections++;
     }
@@ -400,7 +400,7 @@ public class DataMonitoring : MonoBehaviour
     {
         SimulationUpdateLoop.SimulationUpdateCalled -= SimulationUpdateLoop_SimulationUpdateCalled;
         IngameCalendar.OnOneHourPassed -= IngameCalendar_OnOneHourPassed;
-        Infection.OnNewInfection -= Infection_OnNewInfection1;
+        Infection.OnNewInfection -= IncreaseTotalNrOfInfections;
         Infection.OnNewInfection -= Infection_OnNewInfection;
     }
 }

@@ -49,7 +49,7 @@ public class JsonExporter : MonoBehaviour
             {
                 DataPoints.Clear();
 
-                string fileName2 = "SynthesizedData" + i + fileExtension;
+                string synthesizedFileName = "SynthesizedData" + i + fileExtension;
 
                 foreach (var dataPoint in se.data)
                 {
@@ -58,7 +58,7 @@ public class JsonExporter : MonoBehaviour
                     DataPoints.Add(t_dataPoint);
                 }
 
-                SerializeSynthesizedData<List<DataPoint>>(se.name, DataPoints, fullDirectoryPath + "/Individual_SimRuns/" + fileName2);
+                SerializeSynthesizedData<List<DataPoint>>(se.name, DataPoints, fullDirectoryPath + "/Individual_SimRuns/" + synthesizedFileName);
             }
             i++;
         }
@@ -98,7 +98,7 @@ public class JsonExporter : MonoBehaviour
 
             string fileName = se.name + fileExtension;
             // Every serie goes into the same SynthesizedData.json, each under its own name key.
-            string fileName2 = "SynthesizedData" + fileExtension;
+            string synthesizedFileName = "SynthesizedData" + fileExtension;
 
             foreach (var dataPoint in se.data)
             {
@@ -110,7 +110,7 @@ public class JsonExporter : MonoBehaviour
             {
                 SerializeMultipleObjectsToFile<List<DataPoint>>(DataPoints, fullDirectoryPath + "/Separated_Values/" + fileName);
             }
-            SerializeSynthesizedData<List<DataPoint>>(se.name, DataPoints, fullDirectoryPath + "/" + fileName2);
+            SerializeSynthesizedData<List<DataPoint>>(se.name, DataPoints, fullDirectoryPath + "/" + synthesizedFileName);
         }
 
         Process.Start(new ProcessStartInfo(fullDirectoryPath) { UseShellExecute = true });

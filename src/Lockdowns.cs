@@ -73,28 +73,28 @@ public class Lockdowns : Singleton<Lockdowns>
     public LockdownType GetActiveLockdownType()
     {
         float relevantValue = DataMonitoring.currentPrevalence;
-        LockdownType activeLockdownType_local = LockdownType.noLockdown;
+        LockdownType lockdownType = LockdownType.noLockdown;
 
         // With thresholds 5, 10 and 20 and a prevalence of 12, stages 1 and 2 match and the result
         // is Stage2.
         if (incidenceThresholdStage1 <= relevantValue)
         {
-            activeLockdownType_local = LockdownType.Stage1;
+            lockdownType = LockdownType.Stage1;
             activeLockdownTypeString = "Stage 1";
         }
 
         if (incidenceThresholdStage2 <= relevantValue)
         {
-            activeLockdownType_local = LockdownType.Stage2;
+            lockdownType = LockdownType.Stage2;
             activeLockdownTypeString = "Stage 2";
         }
 
         if (incidenceThresholdStage3 <= relevantValue)
         {
-            activeLockdownType_local = LockdownType.Stage3;
+            lockdownType = LockdownType.Stage3;
             activeLockdownTypeString = "Stage 3";
         }
 
-        return activeLockdownType_local;
+        return lockdownType;
     }
 }

@@ -18,8 +18,8 @@ namespace XCharts.Examples
 
         private LineChart chart;
 
-        Serie serieTotalNrOfSusceptible;
         Serie serieTotalNrOfInfected;
+        Serie serieTotalNrOfSusceptible;
         Serie serieTotalNrOfImmune;
 
         Serie serieTotalNrOfPrematureDeaths;
@@ -113,8 +113,7 @@ namespace XCharts.Examples
             chart.AddXAxisData(hoursAndDaysString);
 
 
-            // Series indices follow the order of AddSerie in InitLines. The labels for series 0
-            // and 1 are swapped against the field names; go by the index.
+            // Series indices follow the order of AddSerie in InitLines.
             chart.AddData(0, DataMonitoring.totalNrOfInfected);
             chart.AddData(1, DataMonitoring.totalNrOfSusceptible);
             chart.AddData(2, DataMonitoring.totalNrOfImmune);
@@ -150,8 +149,8 @@ namespace XCharts.Examples
             drawnChartEntries = 0;
 
 
-            serieTotalNrOfSusceptible = chart.AddSerie(SerieType.Line, "Infected");
-            serieTotalNrOfInfected = chart.AddSerie(SerieType.Line, "Susceptible");
+            serieTotalNrOfInfected = chart.AddSerie(SerieType.Line, "Infected");
+            serieTotalNrOfSusceptible = chart.AddSerie(SerieType.Line, "Susceptible");
             serieTotalNrOfImmune = chart.AddSerie(SerieType.Line, "Immune");
 
             serieTotalNrOfPrematureDeaths = chart.AddSerie(SerieType.Line, "Premature Deaths");
@@ -166,8 +165,8 @@ namespace XCharts.Examples
 
             // Series 0 to 2 share one stack name, so they are drawn stacked on top of each other.
             serieTotalNrOfImmune.stack = "test";
-            serieTotalNrOfSusceptible.stack = "test";
             serieTotalNrOfInfected.stack = "test";
+            serieTotalNrOfSusceptible.stack = "test";
 
             // Indices 0 to 8 are shown at start; 9 and 10 begin in whatever state the chart gives
             // them.
@@ -184,8 +183,8 @@ namespace XCharts.Examples
 
         void ChangeLineType()
         {
-            serieTotalNrOfSusceptible.lineType = LineType.Smooth;
             serieTotalNrOfInfected.lineType = LineType.Smooth;
+            serieTotalNrOfSusceptible.lineType = LineType.Smooth;
             serieTotalNrOfImmune.lineType = LineType.Smooth;
 
             serieTotalNrOfPrematureDeaths.lineType = LineType.Smooth;
@@ -200,8 +199,8 @@ namespace XCharts.Examples
 
         void LineAreaStyleSettings()
         {
-            serieTotalNrOfSusceptible.areaStyle.show = true;
             serieTotalNrOfInfected.areaStyle.show = true;
+            serieTotalNrOfSusceptible.areaStyle.show = true;
             serieTotalNrOfImmune.areaStyle.show = true;
 
             serieTotalNrOfPrematureDeaths.areaStyle.show = true;
@@ -215,8 +214,8 @@ namespace XCharts.Examples
 
         void LineSymbolSettings()
         {
-            serieTotalNrOfSusceptible.symbol.type = SerieSymbolType.None;
             serieTotalNrOfInfected.symbol.type = SerieSymbolType.None;
+            serieTotalNrOfSusceptible.symbol.type = SerieSymbolType.None;
             serieTotalNrOfImmune.symbol.type = SerieSymbolType.None;
 
             serieTotalNrOfPrematureDeaths.symbol.type = SerieSymbolType.None;

@@ -34,7 +34,7 @@ namespace XCharts.Examples
 
         private void DataMonitoring_OnNewInfectionLocation()
         {
-            UpdateLineChart();
+            UpdatePieChart();
         }
 
         private void SimulationController_OnSimulationStarted()
@@ -43,7 +43,7 @@ namespace XCharts.Examples
             chart.RefreshChart();
         }
 
-        void UpdateLineChart()
+        void UpdatePieChart()
         {
             // Data indices 0 to 6 must match the order of the AddData calls in InitLines.
             chart.UpdateData(0, 0, DataMonitoring.nrLocationHome);
@@ -74,7 +74,7 @@ namespace XCharts.Examples
             serieInfectionLocation = chart.AddSerie(SerieType.Pie, "Infection Location");
             serieInfectionLocation.label.show = true;
 
-            // Creates the seven slices with value 0 in a fixed order that UpdateLineChart relies
+            // Creates the seven slices with value 0 in a fixed order that UpdatePieChart relies
             // on by index.
             chart.AddData(0, 0, "Home");
             chart.AddData(0, 0, "Club");
