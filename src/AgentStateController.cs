@@ -297,26 +297,25 @@ public class AgentStateController : MonoBehaviour
         switch(activeActivity)
         {
             case Activitys.home:
-                // The self-assignment with += just adds Time.deltaTime once.
-                timeSpentAtHome = timeSpentAtHome += Time.deltaTime;
+                timeSpentAtHome += Time.deltaTime;
             break;
             case Activitys.hospital:
-                timeSpentAtHospital = timeSpentAtHospital += Time.deltaTime;
+                timeSpentAtHospital += Time.deltaTime;
             break;
             case Activitys.supermarket:
-                timeSpentAtSupermarket = timeSpentAtSupermarket += Time.deltaTime;
+                timeSpentAtSupermarket += Time.deltaTime;
             break;
             case Activitys.school:
-                timeSpentAtSchool = timeSpentAtSchool += Time.deltaTime;
+                timeSpentAtSchool += Time.deltaTime;
             break;
             case Activitys.store:
-                timeSpentAtStore = timeSpentAtStore += Time.deltaTime;
+                timeSpentAtStore += Time.deltaTime;
             break;
             case Activitys.restaurant:
-                timeSpentAtRestaurant = timeSpentAtRestaurant += Time.deltaTime;
+                timeSpentAtRestaurant += Time.deltaTime;
             break;
             case Activitys.club:
-                timeSpentAtClub = timeSpentAtClub += Time.deltaTime;
+                timeSpentAtClub += Time.deltaTime;
             break;
         }
     }

@@ -177,13 +177,13 @@ public class DataMonitoring : MonoBehaviour
                 average = averageNrOfContactsInTimeFrameValues.Average();
             }
 
-            averageNrOfContactsInOneHour = average / (float)Singleton<VirusParameters>.Instance().reproductionNumberTimeFrameHours;
+            averageNrOfContactsInOneHour = average / Singleton<VirusParameters>.Instance().reproductionNumberTimeFrameHours;
 
             // Example: 2 contacts per hour, a probability of 5 (percent, scaled by 0.01), and 100
             // hours give 2 * 0.05 * 100 * 2 = 20.
             float basicReproductionNumberToBe = averageNrOfContactsInOneHour *
                 (Singleton<VirusParameters>.Instance().infectionProbability*0.01f) *
-                (float)Singleton<VirusParameters>.Instance().infectionDurationHours* 2f;
+                Singleton<VirusParameters>.Instance().infectionDurationHours* 2f;
 
             if (Mathf.Abs(basicReproductionNumberToBe - basicReproductionNumber) < 0.001f)
             {
@@ -240,8 +240,8 @@ public class DataMonitoring : MonoBehaviour
         {
             if(agent.infection.infectionState != Infection.InfectionState.susceptible)
             {
-                currentRNoughtCalculated = (float)(agent.infection.reproductionNumber.nrOfInfectionsCausedByThisAgent * Singleton<VirusParameters>.Instance().infectionDurationHours) / 
-                    (float)(Singleton<VirusParameters>.Instance().infectionDurationHours - agent.infection.remainingInfectedTimeUnscaled);
+                currentRNoughtCalculated = (agent.infection.reproductionNumber.nrOfInfectionsCausedByThisAgent * Singleton<VirusParameters>.Instance().infectionDurationHours) / 
+                    (Singleton<VirusParameters>.Instance().infectionDurationHours - agent.infection.remainingInfectedTimeUnscaled);
                 sum += currentRNoughtCalculated;
                 countInfected++;
             }
@@ -249,8 +249,8 @@ public class DataMonitoring : MonoBehaviour
 
         if (countInfected > 0)
         {
-            float averageR = sum / (float)countInfected;
-            float calculatedR0 = averageR * (float)totalNrOfAgents / (float)totalNrOfSusceptible;
+            float averageR = sum / countInfected;
+            float calculatedR0 = averageR * totalNrOfAgents / totalNrOfSusceptible;
             
             Debug.Log("R: " + averageR + "       ||          R0: " + calculatedR0);
         }

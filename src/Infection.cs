@@ -174,11 +174,7 @@ public class Infection : MonoBehaviour
 
     private void SetAgentInfected() {
         SetAgentInfectionState(Infection.InfectionState.infected);
-        if (agent.active_HouseInside) {
-            infectionLocation = agent.active_HouseInside;
-        } else {
-            infectionLocation = agent.active_HouseInside;
-        }
+        infectionLocation = agent.active_HouseInside;
 
         OnNewInfection?.Invoke(infectionLocation);
 

@@ -54,8 +54,7 @@ public class JsonExporter : MonoBehaviour
                 foreach (var dataPoint in se.data)
                 {
                     // Only the first two values of each point are kept, as x and y.
-                    DataPoint t_dataPoint = new DataPoint((float) dataPoint.data[0], (float) dataPoint.data[1]);
-                    DataPoints.Add(t_dataPoint);
+                    DataPoints.Add(new DataPoint((float) dataPoint.data[0], (float) dataPoint.data[1]));
                 }
 
                 SerializeSynthesizedData<List<DataPoint>>(se.name, DataPoints, fullDirectoryPath + "/Individual_SimRuns/" + synthesizedFileName);
@@ -102,8 +101,7 @@ public class JsonExporter : MonoBehaviour
 
             foreach (var dataPoint in se.data)
             {
-                DataPoint t_dataPoint = new DataPoint((float) dataPoint.data[0], (float) dataPoint.data[1]);
-                DataPoints.Add(t_dataPoint);
+                DataPoints.Add(new DataPoint((float) dataPoint.data[0], (float) dataPoint.data[1]));
             }
 
             if (exportIndividualFiles)

@@ -45,8 +45,7 @@ public class Lockdowns : Singleton<Lockdowns>
 
     private void UpdateActiveLockdownType()
     {
-        LockdownType lockdownType = GetActiveLockdownType();
-        activeLockdownType = lockdownType;
+        activeLockdownType = GetActiveLockdownType();
 
         SetLockdownString(activeLockdownType);
     }
